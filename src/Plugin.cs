@@ -28,7 +28,7 @@ namespace FirstRoundsMod
 
         private void Awake()
         {
-            // The plugin Id doubles as the Harmony id, so UnpatchSelf in OnDestroy removes only
+            // The plugin Id doubles as the Harmony id, so UnpatchAll(Id) in OnDestroy removes only
             // the patches made here.
             harmony = new Harmony(Id);
             // Patching happens in Awake so every patch is in place before Start registers cards
@@ -61,7 +61,7 @@ namespace FirstRoundsMod
             });
             CustomCard.BuildCard<FatalPoison>(card =>
             {
-                Logger.LogInfo($"Registered card: {card.cardName} (4x bullet damage over 20 seconds).");
+                Logger.LogInfo($"Registered card: {card.cardName} (5x bullet damage over 20 seconds).");
             });
             CustomCard.BuildCard<EmergencyRecall>(card =>
             {
@@ -139,7 +139,7 @@ namespace FirstRoundsMod
             EmergencyRecallEffect.DetachAll();
             FatalPoisonVisual.ReleaseSharedResources();
             SplitterBlockFactory.Clear();
-            harmony?.UnpatchSelf();
+            harmony?.UnpatchAll(Id);
         }
     }
 }
