@@ -112,9 +112,11 @@ public class PlayerVelocity : MonoBehaviour
         velocity += force / (ignoreMass ? 1f : mass);
     }
 
+    /// <summary>Moves by the velocity, which air drag halves about every third of a second.</summary>
     private void Update()
     {
         transform.position += (Vector3)(velocity * TimeHandler.deltaTime);
+        velocity *= 1f - Mathf.Clamp01(2f * TimeHandler.deltaTime);
     }
 }
 
