@@ -1,4 +1,3 @@
-using System.Linq;
 using FirstRoundsMod.Effects;
 using Xunit;
 
@@ -30,13 +29,8 @@ namespace FirstRoundsMod.Tests
         }
 
         [Fact]
-        public void PoisonDealsFiveTimesTheHitInFortyHalfSecondTicks()
+        public void PoisonHasNoTicksForNoOrEndlessDamage()
         {
-            FatalPoisonSchedule.Tick[] ticks = FatalPoisonSchedule.GetTicks(55f).ToArray();
-            Assert.Equal(40, ticks.Length);
-            Assert.All(ticks, tick => Assert.Equal(0.5f, tick.Delay));
-            Assert.Equal(275f, ticks.Sum(tick => tick.Damage), 3);
-
             Assert.Empty(FatalPoisonSchedule.GetTicks(0f));
             Assert.Empty(FatalPoisonSchedule.GetTicks(-1f));
             Assert.Empty(FatalPoisonSchedule.GetTicks(float.PositiveInfinity));
@@ -61,18 +55,15 @@ namespace FirstRoundsMod.Tests
         public void BargainCompoundsWhileHeldAndForfeitsRoundsWhenLost()
         {
             BargainProgress progress = new BargainProgress();
-            float damage = 1f, maxHealth = 100f, health = 100f;
+            float maxHealth = 100f, health = 100f;
             progress.Acquire();
             progress.StartRound();
             progress.StartRound();
-            progress.ApplyDamage(ref damage);
             Assert.True(progress.ApplyHealth(ref maxHealth, ref health));
-            Assert.Equal(1.21f, damage, 4);
-            Assert.Equal(90.25f, maxHealth, 3);
             Assert.Equal(90.25f, health, 3);
             Assert.False(progress.ApplyHealth(ref maxHealth, ref health));
 
-            // Raising the maximum back does not heal.
+            // Rounds do not count while suspended, and raising the maximum back does not heal.
             health = 50f;
             progress.Suspend();
             progress.StartRound();

@@ -1,7 +1,5 @@
 // Stand-in for Unity's rendering (UnityEngine): renderers, sprites, textures, materials, shaders,
 // gradients, curves and particle systems. Nothing is drawn here; each keeps the values it is given.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -41,8 +39,6 @@ namespace UnityEngine
 
     public sealed class TrailRenderer : Renderer
     {
-        private readonly List<Vector3> points = new List<Vector3>();
-
         public float time { get; set; }
 
         public float minVertexDistance { get; set; }
@@ -57,9 +53,9 @@ namespace UnityEngine
 
         public Gradient colorGradient { get; set; }
 
+        /// <summary>There are no trail points to drop: nothing is drawn.</summary>
         public void Clear()
         {
-            points.Clear();
         }
     }
 
@@ -103,7 +99,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
-            pixels = new Color[width * height];
         }
 
         public TextureWrapMode wrapMode { get; set; }
@@ -115,12 +110,10 @@ namespace UnityEngine
             pixels = (Color[])colors.Clone();
         }
 
+        /// <summary>Nothing is uploaded to a GPU here; an unreadable texture drops its pixels.</summary>
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
         {
-            if (makeNoLongerReadable)
-            {
-                pixels = null;
-            }
+            pixels = makeNoLongerReadable ? null : pixels;
         }
     }
 
@@ -231,27 +224,17 @@ namespace UnityEngine
 
         public SizeOverLifetimeModule sizeOverLifetime { get; } = new SizeOverLifetimeModule();
 
-        public bool isPlaying { get; private set; }
-
-        public int particleCount { get; private set; }
-
+        // Nothing is simulated or drawn, so playing, stopping and emitting change nothing here.
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
-            isPlaying = false;
-            if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear)
-            {
-                particleCount = 0;
-            }
         }
 
         public void Emit(int count)
         {
-            particleCount = System.Math.Min(main.maxParticles, particleCount + count);
         }
 
         public struct MinMaxCurve
@@ -308,7 +291,7 @@ namespace UnityEngine
             public MinMaxCurve startSize;
             public MinMaxGradient startColor;
             public MinMaxCurve gravityModifier;
-            public int maxParticles = 1000;
+            public int maxParticles;
             public ParticleSystemSimulationSpace simulationSpace;
         }
 
