@@ -86,7 +86,7 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public Transform transform { get; set; }
+        public Transform transform { get; }
 
         public bool activeInHierarchy => !destroyed && activeSelf
             && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);

@@ -129,10 +129,7 @@ namespace UnityEngine
     {
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
-
-        public Shader shader { get; }
     }
 
     public struct GradientColorKey
