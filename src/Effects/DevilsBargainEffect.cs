@@ -41,20 +41,20 @@ namespace FirstRoundsMod.Effects
 
         public void ApplyDamage(ref float damage)
         {
-            double desired = Active ? System.Math.Pow(1.1, Rounds) : 1.0;
+            double desired = Active ? Math.Pow(1.1, Rounds) : 1.0;
             damage = (float)(damage * (desired / appliedDamage));
             appliedDamage = desired;
         }
 
         public bool ApplyHealth(ref float maxHealth, ref float currentHealth)
         {
-            double desired = Active ? System.Math.Pow(0.95, Rounds) : 1.0;
+            double desired = Active ? Math.Pow(0.95, Rounds) : 1.0;
             // An unchanged factor returns false, which lets the caller skip recalculating mass and
             // size. Example: Rounds 2 gives 0.9025, so 100 max health becomes 90.25.
             if (desired == appliedHealth) { return false; }
             maxHealth = (float)(maxHealth * (desired / appliedHealth));
             // Current health is clamped to the reduced maximum. Raising the maximum does not heal.
-            currentHealth = System.Math.Min(currentHealth, maxHealth);
+            currentHealth = Math.Min(currentHealth, maxHealth);
             appliedHealth = desired;
             return true;
         }
@@ -100,9 +100,7 @@ namespace FirstRoundsMod.Effects
             if (player == null || player.data == null) { return false; }
             foreach (CardInfo card in player.data.currentCards)
             {
-                if (card != null && card.GetComponent<global::FirstRoundsMod.Cards.DevilsBargain>()
-                    != null)
-                { return true; }
+                if (card != null && card.GetComponent<Cards.DevilsBargain>() != null) { return true; }
             }
             return false;
         }

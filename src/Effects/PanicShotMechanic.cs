@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using HarmonyLib;
 using UnboundLib;
 using UnboundLib.Networking;
@@ -33,7 +34,7 @@ namespace FirstRoundsMod.Effects
             NetworkingManager.RPC(typeof(PanicShotBulletEvents), nameof(RPCA_BulletHit), victim.playerID, damage);
         }
 
-        [UnboundLib.Networking.UnboundRPC]
+        [UnboundRPC]
         public static void RPCA_BulletHit(int victimId, Vector2 damage)
         {
             Player victim = PlayerManager.instance.players.Find(player => player.playerID == victimId);
@@ -209,7 +210,7 @@ namespace FirstRoundsMod.Effects
     /// </summary>
     public sealed class RocketJumpImpact : RayHitEffect
     {
-        private static readonly System.Reflection.FieldInfo hasControl =
+        private static readonly FieldInfo hasControl =
             AccessTools.Field(typeof(ProjectileHit), "hasControl");
         [SerializeField] private bool explosive;
         [SerializeField] private float knockbackMultiplier;
@@ -290,7 +291,7 @@ namespace FirstRoundsMod.Effects
             return HasToReturn.canContinue;
         }
 
-        [UnboundLib.Networking.UnboundRPC]
+        [UnboundRPC]
         public static void RPCA_ShowBlast(Vector2 position)
         {
             RocketJumpBlastVisual.Show(position);

@@ -24,8 +24,7 @@ namespace FirstRoundsMod.Patches
             int copies = 0;
             foreach (CardInfo card in defender.data.currentCards)
             {
-                if (card != null && card.GetComponent<global::FirstRoundsMod.Cards.TrainingWheels>()
-                    != null)
+                if (card != null && card.GetComponent<Cards.TrainingWheels>() != null)
                 {
                     copies++;
                 }
