@@ -92,7 +92,7 @@ namespace FirstRoundsMod
             GameModeManager.AddHook(GameModeHooks.HookPointStart, OnStatsReady);
             // PointEnd drops recall markers and pending splitter state so neither carries into the
             // next point.
-            GameModeManager.AddHook(GameModeHooks.HookPointEnd, OnRecallReset);
+            GameModeManager.AddHook(GameModeHooks.HookPointEnd, OnPointEnd);
         }
 
         private IEnumerator OnGameStart(IGameModeHandler gameMode)
@@ -118,7 +118,7 @@ namespace FirstRoundsMod
             yield break;
         }
 
-        private IEnumerator OnRecallReset(IGameModeHandler gameMode)
+        private IEnumerator OnPointEnd(IGameModeHandler gameMode)
         {
             SplitterBlockFactory.Clear();
             EmergencyRecallEffect.ClearMarkers();
@@ -131,7 +131,7 @@ namespace FirstRoundsMod
             GameModeManager.RemoveHook(GameModeHooks.HookRoundStart, OnRoundStart);
             GameModeManager.RemoveHook(GameModeHooks.HookPickEnd, OnStatsReady);
             GameModeManager.RemoveHook(GameModeHooks.HookPointStart, OnStatsReady);
-            GameModeManager.RemoveHook(GameModeHooks.HookPointEnd, OnRecallReset);
+            GameModeManager.RemoveHook(GameModeHooks.HookPointEnd, OnPointEnd);
             // Stat changes are reversed while their patches are still installed. Unpatching comes
             // last.
             DevilsBargainEffect.ClearAll();

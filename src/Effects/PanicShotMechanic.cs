@@ -92,14 +92,14 @@ namespace FirstRoundsMod.Effects
             firing = true;
             // The reflex shot must not reset the gun's normal fire timer, so the value is restored
             // even if Attack throws.
-            float continueDelay = gun.sinceAttack;
+            float sinceAttack = gun.sinceAttack;
             try
             {
                 gun.Attack(0f, true, 1f, 1f, false);
             }
             finally
             {
-                gun.sinceAttack = continueDelay;
+                gun.sinceAttack = sinceAttack;
                 firing = false;
             }
         }

@@ -76,8 +76,7 @@ namespace FirstRoundsMod.Patches
                 return;
             }
 
-            int removed = __instance.effects.RemoveAll(
-                delegate (RayHitEffect effect) { return effect is RayHitPoison; });
+            int removed = __instance.effects.RemoveAll(effect => effect is RayHitPoison);
             if (removed > 0)
             {
                 AccessTools.Field(typeof(ProjectileHit), "bulletCanDealDeamage")
@@ -103,13 +102,12 @@ namespace FirstRoundsMod.Patches
             {
                 if (instruction.Calls(original))
                 {
-                    CodeInstruction damageTarget = new CodeInstruction(
-                            OpCodes.Ldarg_0);
+                    CodeInstruction loadProjectile = new CodeInstruction(OpCodes.Ldarg_0);
                     // Labels and exception blocks move onto the first new instruction, so branches
                     // into the call site still load the extra argument.
-                    damageTarget.MoveLabelsFrom(instruction);
-                    damageTarget.MoveBlocksFrom(instruction);
-                    yield return damageTarget;
+                    loadProjectile.MoveLabelsFrom(instruction);
+                    loadProjectile.MoveBlocksFrom(instruction);
+                    yield return loadProjectile;
                     yield return new CodeInstruction(OpCodes.Call, replacement);
                     replacements++;
                 }
