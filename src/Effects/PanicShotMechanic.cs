@@ -185,7 +185,7 @@ namespace FirstRoundsMod.Effects
         {
             // Grows to 3, matching the blast reach used in RocketJumpImpact. At progress 0.5 the
             // radius is 1.575.
-            float radius = Mathf.Lerp(0.15f, 3f, progress);
+            float radius = Mathf.Lerp(0.15f, RocketJumpRules.Reach, progress);
             Color color = new Color(1f, 0.65f, 0.1f, 1f - progress);
             ring.startColor = ring.endColor = color;
             for (int i = 0; i < 32; i++)
@@ -270,7 +270,7 @@ namespace FirstRoundsMod.Effects
                 // gets distance 0.
                 float distance = Vector2.Distance(point,
                     target.data.mainCol.bounds.ClosestPoint(point));
-                if (distance > 3f || !PlayerManager.instance.CanSeePlayer(point, target).canSee)
+                if (distance > RocketJumpRules.Reach || !PlayerManager.instance.CanSeePlayer(point, target).canSee)
                 {
                     continue;
                 }
