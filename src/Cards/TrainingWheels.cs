@@ -14,11 +14,6 @@ namespace FirstRoundsMod.Cards
         {
         }
 
-        public override void OnRemoveCard(Player player, Gun gun, GunAmmo gunAmmo, CharacterData data,
-            HealthHandler health, Gravity gravity, Block block, CharacterStatModifiers characterStats)
-        {
-        }
-
         protected override string GetTitle()
         {
             return "Training Wheels";
