@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using HarmonyLib;
 using UnityEngine;
 
@@ -74,7 +75,7 @@ namespace FirstRoundsMod.Effects
     /// </summary>
     public sealed class SplitterBlockReplica : MonoBehaviour
     {
-        private static readonly System.Reflection.FieldInfo hasControl =
+        private static readonly FieldInfo hasControl =
             AccessTools.Field(typeof(ProjectileHit), "hasControl");
 
         internal void InitializeHit(ProjectileHit hit)

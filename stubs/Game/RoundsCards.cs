@@ -37,7 +37,6 @@ public class CardThemeColor
         TechWhite,
         EvilPurple,
         PoisonGreen,
-        NatureBrown,
         ColdBlue,
         MagicPink,
     }

@@ -210,10 +210,7 @@ public class BlockTrigger : MonoBehaviour
     public enum BlockTriggerType
     {
         Default,
-        None,
-        ShieldCharge,
         Echo,
-        Empower,
     }
 }
 

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using FirstRoundsMod;
 using Photon.Pun;
 using UnboundLib.Cards;
 using UnboundLib.GameModes;
